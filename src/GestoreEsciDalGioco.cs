@@ -1,0 +1,1 @@
+using UnityEngine;using System.Collections;public class GestoreEsciDalGioco:MonoBehaviour{public GameObject menuEsci;void Update(){if(Input.GetKeyDown(KeyCode.Escape)){if(menuEsci.activeSelf){return;}EntraMenuEsci();}}public void EntraMenuEsci(){menuEsci.SetActive(true);}public void EsciMenuEsci(){menuEsci.SetActive(false);}public void Esci(){Controller.instance.Esci();}}

@@ -1,0 +1,52 @@
+public static class ParserLeaderboard
+{
+	public static ClasseRigaLeaderboard RigaLeaderboard(string stringa)
+	{
+		string[] subStrings = stringa.Split('_');
+		string indiceBlank = subStrings[0];
+		string id = subStrings[1];
+		string username = subStrings[2];
+		string score = subStrings[3];
+
+
+		indiceBlank = indiceBlank.Trim('_');
+		id = id.Trim('_');
+		username = username.Trim('_');
+		score = score.Trim('_');
+
+		ClasseRigaLeaderboard risultato = new ClasseRigaLeaderboard();
+		risultato.username = username;
+
+		int intScore;
+		if (int.TryParse(score, out intScore))
+		{
+			risultato.score = intScore;
+		}
+		else
+		{
+			risultato.score = 0;
+		}
+		risultato.id = int.Parse(id);
+
+		return risultato;
+	}
+
+	public static ClasseRigaLeaderboard[] GiocatoriScaricati(string stringa)
+	{
+		string[] subStrings = stringa.Split('*');
+
+		for (int i = 0; i < subStrings.Length; i++)
+		{
+			subStrings[i] = subStrings[i].Trim('*');
+		}
+
+		ClasseRigaLeaderboard[] risultato = new ClasseRigaLeaderboard[subStrings.Length];
+
+		for (int i = 0; i < risultato.Length; i++)
+		{
+			risultato[i] = new ClasseRigaLeaderboard(subStrings[i]);
+		}
+
+		return risultato;
+	}
+}
