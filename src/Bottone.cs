@@ -571,8 +571,8 @@ public class Bottone : MonoBehaviour, IPointerDownHandler, IPointerUpHandler, IP
 			isInteractable = false;
 		}
 
-		// premuto is still true when this is reached from a release or a long press. That is what
-		// limits the tap callback to presses that began on, or entered, this button.
+		// premuto is still true when this is reached from a release, and already cleared on a long
+		// press. That limits the tap callback to presses that began on, or entered, this button.
 		if (premuto)
 			callbackTap.Invoke();
 	}
@@ -818,12 +818,12 @@ public class Bottone : MonoBehaviour, IPointerDownHandler, IPointerUpHandler, IP
 		{
 			timerPremuto += unscaledDeltaTime;
 
-			// premuto is cleared after the callback, so a long press fires only once per hold. It
-			// also makes the later OnPointerUp skip the tap path.
+			// premuto is cleared before the callback, so the long press reuses the release effects
+			// without the tap, fires only once per hold, and the later OnPointerUp skips the tap path.
 			if (canLongPress && timerPremuto > sogliaLongPress)
 			{
-				LongPressCallback();
 				premuto = false;
+				LongPressCallback();
 			}
 
 			if (premuto)

@@ -612,14 +612,15 @@ public class ControllerLivello : MonoBehaviour
     {
         // The sphere test writes at most 3 hits into the preallocated buffer. The nearest collider
         // to the trigger point becomes the hit object.
-        if (Physics.OverlapSphereNonAlloc(posizioneTrigger.position, raggioTrigger, oggettiColpiti, layerMaskCibo) >= 1)
+        int colpiti = Physics.OverlapSphereNonAlloc(posizioneTrigger.position, raggioTrigger, oggettiColpiti, layerMaskCibo);
+        if (colpiti >= 1)
         {
             oggettoColpito = oggettiColpiti[0].GetComponent<Transform>();
-            if (oggettiColpiti.Length >= 2)
+            if (colpiti >= 2)
             {
                 Transform trans = oggettiColpiti[0].GetComponent<Transform>();
                 float distanceTmp = Vector3.Distance(posizioneTrigger.position, trans.position);
-                for (int i = 1; i < oggettiColpiti.Length; i++)
+                for (int i = 1; i < colpiti; i++)
                 {
                     if (oggettiColpiti[i])
                     {
@@ -696,7 +697,7 @@ public class ControllerLivello : MonoBehaviour
     }
     void RitornaPugno()
     {
-        AnnullaCombo();
+        StartCoroutine(AnnullaCombo());
         CambiaStato(StatoRe.Spaventato);
         PausaRotazione();
         AudioManager.instance.Play(suonoPugno);

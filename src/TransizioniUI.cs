@@ -109,7 +109,7 @@ public class TransizioniUI : MonoBehaviour
 
         trans.rotation = rotazioneIniziale;
         rect.anchoredPosition = posizioneIniziale;
-        trans.localScale = Vector3.one;
+        trans.localScale = scalaIniziale;
         if(GetComponent<Image>())
             GetComponent<Image>().color = new Color(GetComponent<Image>().color.r, GetComponent<Image>().color.g, GetComponent<Image>().color.b,   opacitaIniziale);
         else if(GetComponent<CanvasGroup>())
