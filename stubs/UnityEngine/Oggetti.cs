@@ -70,6 +70,8 @@ namespace UnityEngine
                 if (c is T trovato && !c.distrutto) return trovato;
             return default;
         }
+
+        public T[] GetComponents<T>() => componenti.FindAll(c => c is T && !c.distrutto).ConvertAll(c => (T)(object)c).ToArray();
     }
 
     public class Component : Object
