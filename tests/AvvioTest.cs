@@ -47,9 +47,7 @@ public class AvvioTest
     public void ArrivandoAlMenuIlGiocatoreRiceveUnIdDalServerESalvato()
     {
         using var p = new Partita();
-        p.Salvati("Mario");
-        p.Avvia();
-        p.FinoAScena("Menu");
+        p.NelMenu();
         p.Fino(() => Controller.instance.id > 0);
         Assert.Equal(Controller.instance.id, PlayerPrefs.GetInt("id"));
     }
@@ -58,9 +56,7 @@ public class AvvioTest
     public void EscapeApreIlMenuDiUscitaAnnullaLoChiudeEsciSalvaEChiude()
     {
         using var p = new Partita();
-        p.Salvati("Mario");
-        p.Avvia();
-        p.FinoAScena("Menu");
+        p.NelMenu();
         p.Esegui("press Quest");
         p.FinoAScena("QuestList");
         p.Esegui("key Escape");
@@ -108,9 +104,7 @@ public class AvvioTest
         using (var p = new Partita())
         {
             cartella = p.cartella;
-            p.Salvati("Mario");
-            p.Avvia();
-            p.FinoAScena("Menu");
+            p.NelMenu();
             Controller c = Controller.instance;
             c.bestScore = 12;
             c.punteggioGlobale = 60;

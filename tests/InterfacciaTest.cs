@@ -5,19 +5,11 @@ using static Partita;
 
 public class InterfacciaTest
 {
-    static Partita Menu()
-    {
-        var p = new Partita();
-        p.Salvati("Mario");
-        p.Avvia();
-        p.FinoAScena("Menu");
-        return p;
-    }
-
     [Fact]
     public void IlBottoneTappaUnaVoltaIlLungoNonTappaUscireAnnullaEBloccatoIgnora()
     {
-        using Partita p = Menu();
+        using var p = new Partita();
+        p.NelMenu();
         int tap = 0, lungo = 0;
         Bottone b = Fabbrica.Pulsante("Prova", Oggetto("Canvas").transform, Vector2.zero, "Prova", () => tap++);
         b.canLongPress = true;
@@ -53,7 +45,8 @@ public class InterfacciaTest
     [Fact]
     public void TransizioniUIAppareColSuoTempoTotaleEScomparendoSiSpegneERimetteLaPosa()
     {
-        using Partita p = Menu();
+        using var p = new Partita();
+        p.NelMenu();
         var pannello = Oggetto("Pannello").GetComponent<TransizioniUI>();
         var rect = pannello.GetComponent<RectTransform>();
         p.Aspetta(0.4f);
@@ -88,7 +81,8 @@ public class InterfacciaTest
     [Fact]
     public void UnClicSulReLoSpaventaPoiTornaNormaleIlDoppioClicEIlTrascinamento()
     {
-        using Partita p = Menu();
+        using var p = new Partita();
+        p.NelMenu();
         var re = Oggetto("Re").GetComponent<RePicchiabile>();
         var tocco = re.GetComponent<Touchable>();
         int doppi = 0, trascinati = 0;

@@ -4,19 +4,11 @@ using static Partita;
 
 public class MovimentoTest
 {
-    static Partita Menu()
-    {
-        var p = new Partita();
-        p.Salvati("Mario");
-        p.Avvia();
-        p.FinoAScena("Menu");
-        return p;
-    }
-
     [Fact]
     public void MuoviPendoloScalaERotazioneNormaleSeguonoLeLoroCurveEDisableSpegne()
     {
-        using Partita p = Menu();
+        using var p = new Partita();
+        p.NelMenu();
         p.Aspetta(1.3f);
         var nuvola = Oggetto("Nuvola").GetComponent<Muovi>();
         float t = nuvola.curva.Evaluate(Time.unscaledTime * nuvola.velocita);

@@ -80,12 +80,18 @@ public sealed class Partita : IDisposable
 
     public static T Trova<T>() => Motore.Oggetti.Select(go => go.GetComponent<T>()).First(c => c != null);
 
-    /// <summary>A saved player, the menu, then the table.</summary>
-    public ControllerLivello InGioco(int seme = 1, int punteggioGlobale = 0)
+    /// <summary>A saved player, started straight into the menu.</summary>
+    public void NelMenu(int punteggioGlobale = 0)
     {
         Salvati("Mario", punteggioGlobale: punteggioGlobale);
         Avvia();
         FinoAScena("Menu");
+    }
+
+    /// <summary>A saved player, the menu, then the table.</summary>
+    public ControllerLivello InGioco(int seme = 1, int punteggioGlobale = 0)
+    {
+        NelMenu(punteggioGlobale);
         UnityEngine.Random.InitState(seme);
         Esegui("press Gioca");
         FinoAScena("Gioco");

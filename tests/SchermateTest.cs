@@ -13,9 +13,7 @@ public class SchermateTest
     public void LaClassificaElencaLeRigheInOrdineEvidenziaLaPropriaEMostraIlRango()
     {
         using var p = new Partita();
-        p.Salvati("Mario");
-        p.Avvia();
-        p.FinoAScena("Menu");
+        p.NelMenu();
         p.Fino(() => Controller.instance.id > 0);
         EasyLeaderboard classifica = EasyLeaderboard.instance;
         int idLuigi = 0;
@@ -42,9 +40,7 @@ public class SchermateTest
     public void LeMazzeBloccateSonoAnonimeERifiutateQuellaSbloccataSiEquipaggiaEArrivaInGioco()
     {
         using var p = new Partita();
-        p.Salvati("Mario", punteggioGlobale: 60);
-        p.Avvia();
-        p.FinoAScena("Menu");
+        p.NelMenu(60);
         p.Esegui("press Quest");
         p.FinoAScena("QuestList");
         var carte = Sessione.Attivi().Select(go => go.GetComponent<QuestCard>()).Where(c => c).ToList();

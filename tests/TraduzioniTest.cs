@@ -6,18 +6,11 @@ using static Partita;
 
 public class TraduzioniTest
 {
-    static void Menu(Partita p)
-    {
-        p.Salvati("Mario");
-        p.Avvia();
-        p.FinoAScena("Menu");
-    }
-
     [Fact]
     public void UnaChiaveDaIlTestoDellaLinguaDiSistemaEIlSuoCorpo()
     {
         using var p = new Partita("it_IT.UTF-8");
-        Menu(p);
+        p.NelMenu();
         Text etichetta = Oggetto("Leaderboard").transform.Find("Foreground").GetComponent<Text>();
         Assert.Equal(("Classifica", 40), (etichetta.text, etichetta.fontSize));
 
@@ -29,7 +22,7 @@ public class TraduzioniTest
     public void UnaChiaveSconosciutaDaUnTestoVuotoERegistraLErrore()
     {
         using var p = new Partita();
-        Menu(p);
+        p.NelMenu();
         var scritta = Fabbrica.Testo("Prova", Oggetto("Canvas").transform, Vector2.zero, "vecchio", "Inesistente");
         p.sessione.Fotogramma();
         Assert.Equal("", scritta.text);
@@ -41,7 +34,7 @@ public class TraduzioniTest
     {
         using (var p = new Partita("it_IT.UTF-8"))
         {
-            Menu(p);
+            p.NelMenu();
             var go = new GameObject("Prova");
             var testi = (go.AddComponent<Text>(), go.AddComponent<TextMesh>(), go.AddComponent<TextMeshPro>());
             Fabbrica.Tradotto(testi.Item1, "Hello", "Ciao").resizeITA = 30;
@@ -52,7 +45,7 @@ public class TraduzioniTest
         }
         using (var p = new Partita("en_GB.UTF-8"))
         {
-            Menu(p);
+            p.NelMenu();
             Assert.Equal("The king is hungry", Oggetto("Titolo").GetComponent<Text>().text);
         }
     }

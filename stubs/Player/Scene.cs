@@ -83,8 +83,7 @@ public static partial class Scene
 
     static void InserisciNome()
     {
-        Telecamera(new Vector3(0, 0, -10), 0, 5);
-        Transform tela = CreaUI("Canvas", null, Vector2.zero, new Vector2(1080, 1920)).transform;
+        Transform tela = Schermata();
         var gestore = Crea("GestoreTastiera").AddComponent<GestoreTastiera>();
         gestore.sceneChanger = gestore.gameObject.AddComponent<SceneChanger>();
 
@@ -110,8 +109,7 @@ public static partial class Scene
 
     static void Menu()
     {
-        Telecamera(new Vector3(0, 0, -10), 0, 5);
-        Transform tela = CreaUI("Canvas", null, Vector2.zero, new Vector2(1080, 1920)).transform;
+        Transform tela = Schermata();
         var scene = Crea("SceneChanger").AddComponent<SceneChanger>();
 
         var titolo = Testo("Titolo", tela, new Vector2(0, 800), "");
@@ -185,8 +183,7 @@ public static partial class Scene
 
     static void QuestList()
     {
-        Telecamera(new Vector3(0, 0, -10), 0, 5);
-        Transform tela = CreaUI("Canvas", null, Vector2.zero, new Vector2(1080, 1920)).transform;
+        Transform tela = Schermata();
         var gestore = Crea("GestoreQuest").AddComponent<GestoreQuest>();
         gestore.scrittaPunteggioGlobale = Testo("PunteggioGlobale", tela, new Vector2(0, 850), "0");
         gestore.container = CreaUI("Contenitore", tela, new Vector2(0, 700), new Vector2(1000, 1000)).transform;
@@ -220,8 +217,7 @@ public static partial class Scene
 
     static void Leaderboard()
     {
-        Telecamera(new Vector3(0, 0, -10), 0, 5);
-        Transform tela = CreaUI("Canvas", null, Vector2.zero, new Vector2(1080, 1920)).transform;
+        Transform tela = Schermata();
         var gestore = Crea("GestoreLeaderboard").AddComponent<GestoreLeaderboard>();
         gestore.scrittaRank = Testo("Rank", tela, new Vector2(0, 850), "");
         gestore.container = CreaUI("Contenitore", tela, new Vector2(0, 700), new Vector2(1000, 1000)).transform;
@@ -238,6 +234,13 @@ public static partial class Scene
         gestore.prefabBadge = riga;
 
         Indietro();
+    }
+
+    /// <summary>A screen's main camera, looking straight ahead, and its canvas.</summary>
+    static Transform Schermata()
+    {
+        Telecamera(new Vector3(0, 0, -10), 0, 5);
+        return CreaUI("Canvas", null, Vector2.zero, new Vector2(1080, 1920)).transform;
     }
 
     /// <summary>Escape (the phone's back key) goes back to the menu.</summary>
