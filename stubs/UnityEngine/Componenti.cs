@@ -10,13 +10,11 @@ namespace UnityEngine
 {
     public sealed class AudioClip : Object
     {
-        public int samples { get; private set; }
-        public int frequency { get; private set; }
-        public int channels { get; private set; }
-        public float length => frequency > 0 ? (float)samples / frequency : 0f;
+        int campioni, frequenza;
+        public float length => frequenza > 0 ? (float)campioni / frequenza : 0f;
 
         public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool stream) =>
-            new AudioClip { name = name, samples = lengthSamples, channels = channels, frequency = frequency };
+            new AudioClip { name = name, campioni = lengthSamples, frequenza = frequency };
     }
 
     /// <summary>Plays in real time: isPlaying holds until the clip's length (at its pitch) has run out.</summary>
@@ -88,7 +86,6 @@ namespace UnityEngine
     {
         public bool isPlaying { get; private set; }
         public void Play() => isPlaying = true;
-        public void Stop() => isPlaying = false;
     }
 
     public class Texture : Object
@@ -97,7 +94,7 @@ namespace UnityEngine
         public int height { get; protected set; }
     }
 
-    public enum TextureFormat { Alpha8 = 1, RGB24 = 3, RGBA32 = 4 }
+    public enum TextureFormat { RGB24 = 3, RGBA32 = 4 }
 
     /// <summary>ReadPixels reads the stand-in's blank (black) screen; EncodeToPNG writes a real PNG.</summary>
     public class Texture2D : Texture
@@ -169,15 +166,10 @@ namespace UnityEngine
 
     public sealed class Sprite : Object
     {
-        public Texture2D texture { get; private set; }
-        public Rect rect { get; private set; }
-        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) => new Sprite { texture = texture, rect = rect };
+        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) => new Sprite();
     }
 
-    public class Renderer : Component
-    {
-        public bool enabled = true;
-    }
+    public class Renderer : Component { }
 
     public class SpriteRenderer : Renderer
     {
@@ -201,8 +193,7 @@ namespace UnityEngine
     public class Material : Object
     {
         readonly Dictionary<string, float> numeri = new Dictionary<string, float>();
-        public Shader shader { get; set; }
-        public Material(Shader shader) { this.shader = shader; name = shader ? shader.name : ""; }
+        public Material(Shader shader) { name = shader ? shader.name : ""; }
         public void SetFloat(string name, float value) => numeri[name] = value;
         public float GetFloat(string name) => numeri.TryGetValue(name, out float v) ? v : 0f;
     }
@@ -302,7 +293,7 @@ namespace UnityEngine
                 float t = -b - (float)Math.Sqrt(disc);
                 if (t < 0 || t > maxDistance || t >= migliore) continue;
                 migliore = t;
-                hitInfo = new RaycastHit { collider = s, distance = t, point = ray.origin + ray.direction * t };
+                hitInfo = new RaycastHit { collider = s, point = ray.origin + ray.direction * t };
             }
             return migliore < float.MaxValue;
         }

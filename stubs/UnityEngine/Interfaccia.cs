@@ -18,7 +18,6 @@ namespace UnityEngine.Events
         internal List<Delegate> ascoltatori = new List<Delegate>();
 
         public int GetPersistentEventCount() => ascoltatori.Count;
-        public void RemoveAllListeners() => ascoltatori.Clear();
 
         /// <summary>A listener whose target was copied by Instantiate points at the copy.</summary>
         internal UnityEventBase Copia(Dictionary<Object, Object> mappa)
@@ -60,7 +59,6 @@ namespace UnityEngine.SceneManagement
     {
         public static event UnityAction<Scene, LoadSceneMode> sceneLoaded;
         public static void LoadScene(string sceneName) => Motore.RichiediScena(sceneName);
-        public static Scene GetActiveScene() => new Scene { name = Motore.ScenaCorrente };
         internal static void Caricata(Scene scena) => sceneLoaded?.Invoke(scena, LoadSceneMode.Single);
         internal static void Reimposta() => sceneLoaded = null;
     }
@@ -89,7 +87,6 @@ namespace UnityEngine.EventSystems
     public class EventSystem : MonoBehaviour
     {
         public static EventSystem current { get; set; }
-        public bool IsPointerOverGameObject() => Motore.PuntatoreSuUI;
         public bool IsPointerOverGameObject(int pointerId) => Motore.PuntatoreSuUI;
         void OnEnable() => current = this;
         void OnDisable() { if (current == this) current = null; }

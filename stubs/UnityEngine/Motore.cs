@@ -26,7 +26,7 @@ namespace UnityEngine
         static string scenaInSospeso;
         static int sospensione;
 
-        internal static int fotogramma;
+        static int fotogramma;
         internal static readonly bool[] mouseOra = new bool[3], mousePrima = new bool[3];
         internal static readonly HashSet<KeyCode> tastiGiu = new HashSet<KeyCode>();
 
@@ -467,12 +467,9 @@ namespace UnityEngine
 
     public sealed class WaitForEndOfFrame : YieldInstruction { }
 
-    public abstract class CustomYieldInstruction : IEnumerator
+    public abstract class CustomYieldInstruction
     {
         public abstract bool keepWaiting { get; }
-        public object Current => null;
-        public bool MoveNext() => keepWaiting;
-        public void Reset() { }
     }
 
     /// <summary>Unscaled time, counted from the yield.</summary>

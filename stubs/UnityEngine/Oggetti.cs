@@ -46,8 +46,6 @@ namespace UnityEngine
         public int layer;
         public Transform transform { get; internal set; }
 
-        public GameObject() : this("New Game Object") { }
-
         public GameObject(string name)
         {
             this.name = name;
@@ -94,7 +92,6 @@ namespace UnityEngine
             set { if (m_Enabled == value) return; m_Enabled = value; Motore.AggiornaAbilitazione(this); }
         }
 
-        public bool isActiveAndEnabled => m_Enabled && go.activeInHierarchy;
     }
 
     public class MonoBehaviour : Behaviour
@@ -163,8 +160,6 @@ namespace UnityEngine
         static float Dividi(float a, float b) => Math.Abs(b) < 1e-8f ? 0f : a / b;
 
         public Transform parent { get => genitore; set => SetParent(value); }
-        public int childCount => figli.Count;
-        public Transform GetChild(int index) => figli[index];
 
         public void SetParent(Transform p) => SetParent(p, true);
 

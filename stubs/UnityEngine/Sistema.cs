@@ -21,7 +21,6 @@ namespace UnityEngine
         public static float time => (float)tempo;
         public static float unscaledTime => (float)tempoReale;
         public static float timeScale { get; set; } = 1f;
-        public static int frameCount => Motore.fotogramma;
 
         internal static void Avanza(float dt)
         {
@@ -186,7 +185,6 @@ namespace UnityEngine
                         valori[chiave] = parti[0] switch
                         {
                             "i" => int.Parse(valore, CultureInfo.InvariantCulture),
-                            "f" => float.Parse(valore, CultureInfo.InvariantCulture),
                             _ => valore
                         };
                     }
@@ -197,20 +195,17 @@ namespace UnityEngine
         internal static void Ricarica() => valori = null;
 
         public static void SetInt(string key, int value) => Valori[key] = value;
-        public static void SetFloat(string key, float value) => Valori[key] = value;
         public static void SetString(string key, string value) => Valori[key] = value ?? "";
         public static int GetInt(string key, int defaultValue = 0) => Valori.TryGetValue(key, out object v) && v is int i ? i : defaultValue;
-        public static float GetFloat(string key, float defaultValue = 0f) => Valori.TryGetValue(key, out object v) && v is float f ? f : defaultValue;
         public static string GetString(string key, string defaultValue = "") => Valori.TryGetValue(key, out object v) && v is string s ? s : defaultValue;
         public static bool HasKey(string key) => Valori.ContainsKey(key);
-        public static void DeleteAll() => Valori.Clear();
 
         public static void Save()
         {
             var righe = new List<string>();
             foreach (var coppia in Valori)
             {
-                string tipo = coppia.Value is int ? "i" : coppia.Value is float ? "f" : "s";
+                string tipo = coppia.Value is int ? "i" : "s";
                 string valore = Convert.ToString(coppia.Value, CultureInfo.InvariantCulture);
                 righe.Add(tipo + "\t" + Uri.EscapeDataString(coppia.Key) + "\t" + Uri.EscapeDataString(valore));
             }
