@@ -93,8 +93,12 @@ namespace UnityEngine
             Disegna();
             EseguiCoroutine(true);
 
-            foreach (Object o in daDistruggere.ToArray()) DistruggiSubito(o);
-            daDistruggere.Clear();
+            while (daDistruggere.Count > 0)
+            {
+                Object o = daDistruggere[0];
+                daDistruggere.RemoveAt(0);
+                DistruggiSubito(o);
+            }
             Pulisci();
             Array.Copy(mouseOra, mousePrima, 3);
             tastiGiu.Clear();
