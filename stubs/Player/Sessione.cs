@@ -70,7 +70,7 @@ public class Sessione
         float.TryParse(testo, NumberStyles.Float, CultureInfo.InvariantCulture, out float n) ? n : predefinito;
 
     /// <summary>Mouse button 0 down for a frame, then up, with no UI object under the pointer.</summary>
-    public void Clicca(string dove = "")
+    void Clicca(string dove)
     {
         string[] xy = dove.Split(' ', StringSplitOptions.RemoveEmptyEntries);
         Motore.PosizioneMouse = xy.Length == 2
@@ -84,7 +84,7 @@ public class Sessione
     }
 
     /// <summary>A tap (or a press held that long) on the Nth active object of that name.</summary>
-    public void Premi(string argomento, float secondi)
+    void Premi(string argomento, float secondi)
     {
         string nome = argomento;
         int n = 1;
@@ -128,7 +128,7 @@ public class Sessione
                 foreach (GameObject d in Discendenti(figlio.gameObject)) yield return d;
     }
 
-    public static string Mostra()
+    static string Mostra()
     {
         var testo = new StringBuilder("Scena: " + Motore.ScenaCorrente + "\n");
         foreach (GameObject go in Attivi())
