@@ -7,10 +7,6 @@ using static Partita;
 
 public class GiocoTest
 {
-    static bool Cibo(Pietanza p) => !p.bomba && !p.blocco && !p.cuore && !p.hasCampana && p.myCollider.enabled;
-
-    static int PostoLibero(ControllerLivello cl) => Enumerable.Range(0, 8).First(i => Piatti(cl).All(p => p.posizione != i));
-
     [Fact]
     public void UnPugnoSulCiboSegnaUnoAVuotoCostaUnCuoreEFiniteLePietanzeNeArrivaUnAltroSchema()
     {
@@ -42,11 +38,9 @@ public class GiocoTest
 
 public class FinePartitaTest
 {
-    static bool Cibo(Pietanza p) => !p.bomba && !p.blocco && !p.cuore && !p.hasCampana && p.myCollider.enabled;
-
     static void Perdi(Partita p, ControllerLivello cl)
     {
-        int libero = Enumerable.Range(0, 8).First(i => Piatti(cl).All(x => x.posizione != i));
+        int libero = PostoLibero(cl);
         while (cl.viteRimaste > 0) p.Colpisci(cl, libero);
     }
 
@@ -128,8 +122,6 @@ public class FinePartitaTest
 
 public class RegoleGiocoTest
 {
-    static bool Cibo(Pietanza p) => !p.bomba && !p.blocco && !p.cuore && !p.hasCampana && p.myCollider.enabled;
-
     static void NuovoSchema(Partita p, ControllerLivello cl)
     {
         cl.PulisciTavolo();

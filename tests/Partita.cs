@@ -106,6 +106,11 @@ public sealed class Partita : IDisposable
         return piatti;
     }
 
+    /// <summary>A plate that a punch would eat: no bomb, block, heart or bell, not eaten yet.</summary>
+    public static bool Cibo(Pietanza p) => !p.bomba && !p.blocco && !p.cuore && !p.hasCampana && p.myCollider.enabled;
+
+    public static int PostoLibero(ControllerLivello cl) => Enumerable.Range(0, 8).First(i => Piatti(cl).All(p => p.posizione != i));
+
     /// <summary>The table stopped with that place in front of the fist (turned that many degrees more), then a click.</summary>
     public void Colpisci(ControllerLivello cl, int posto, float scarto = 0)
     {
