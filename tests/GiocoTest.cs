@@ -20,6 +20,7 @@ public class GiocoTest
         Assert.Equal("1", cl.scrittaPunti.text);
 
         p.Colpisci(cl, PostoLibero(cl));
+        Assert.Contains(AudioManager.instance.gameObject.GetComponents<AudioSource>(), a => a.clip == cl.suonoComboInterrotta);
         p.Aspetta(2);
         Assert.Equal(2, cl.viteRimaste);
         Assert.False(Oggetto("Cuore2").activeSelf);
