@@ -19,7 +19,7 @@ public class Bottone : MonoBehaviour, IPointerDownHandler, IPointerUpHandler, IP
 	public float sogliaIsInteractable;
 	/// <summary>
 	/// This is cleared after a release when sogliaIsInteractable is above zero, and set again by
-	/// Update once the delay has passed.
+	/// Update once the delay has passed, counted only while the button is enabled.
 	/// </summary>
 	bool isInteractable = true;
 	public float sogliaLongPress = 0.5f;
@@ -801,7 +801,7 @@ public class Bottone : MonoBehaviour, IPointerDownHandler, IPointerUpHandler, IP
 		// timeScale 0.
 		unscaledDeltaTime = Time.unscaledDeltaTime;
 
-		if (!isInteractable && sogliaIsInteractable>0f)
+		if (attivo && !isInteractable && sogliaIsInteractable>0f)
 		{
 			timerIsInteractable += unscaledDeltaTime;
 

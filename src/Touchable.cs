@@ -259,6 +259,7 @@ public class Touchable : MonoBehaviour
     {
         DebugPrint("Keep");
 
+        tocco.posizione = pos;
         tocco.delta = tocco.posizione - tocco.oldPosizione;
         tocco.oldPosizione = tocco.posizione;
         if (tipoInput == TipoInput.World)
@@ -266,8 +267,6 @@ public class Touchable : MonoBehaviour
             tocco.deltaWorld = tocco.posizioneWorld - tocco.oldPosizioneWorld;
             tocco.oldPosizioneWorld = tocco.posizioneWorld;
         }
-
-        tocco.posizione = pos;
 
         tocco.tempoTocco += deltaTime;
 

@@ -59,7 +59,7 @@ public class TransitionManager : MonoBehaviour
 
         for (int i = 0; i < tende.Length; i++)
         {
-            LeanTween.moveY(tende[i], posAlzato.position.y, velocitaChiusura).setEase(curvaSalitaSingolo).setDelay(delays[i] * modificatoreVelocitaAnimazioneSalita);
+            LeanTween.moveY(tende[i], posAlzato.position.y, velocitaApertura).setEase(curvaSalitaSingolo).setDelay(delays[i] * modificatoreVelocitaAnimazioneSalita);
         }
     }
 }

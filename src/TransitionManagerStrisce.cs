@@ -73,7 +73,7 @@ public class TransitionManagerStrisce : MonoBehaviour
         {
             // Opening shrinks the stripes back to zero width, which is the hidden state set in
             // Start.
-            LeanTween.scaleX(tende[i], 0, velocitaChiusura).setEase(curvaSalitaSingolo).setDelay(delays[i] * modificatoreVelocitaAnimazioneSalita);
+            LeanTween.scaleX(tende[i], 0, velocitaApertura).setEase(curvaSalitaSingolo).setDelay(delays[i] * modificatoreVelocitaAnimazioneSalita);
         }
     }
 }

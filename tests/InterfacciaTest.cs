@@ -37,6 +37,8 @@ public class InterfacciaTest
         b.SetAttivo(false);
         p.Esegui("press Prova");
         Assert.Equal(3, tap);
+        p.Esegui("wait 0.6", "press Prova");
+        Assert.Equal(3, tap);
         Assert.Equal(b.coloreBackgroundDisattivato, b.background.GetComponent<Image>().color);
         b.SetAttivo(true);
         Assert.Equal(Color.white, b.background.GetComponent<Image>().color);
@@ -99,6 +101,8 @@ public class InterfacciaTest
         Assert.Equal(1, doppi);
 
         p.Esegui("wait 1");
+        var spostamenti = new System.Collections.Generic.List<float>();
+        tocco.onKeep.AddListener(t => spostamenti.Add(t.delta.x));
         Motore.ImpostaMouse(0, true);
         for (int i = 0; i < 10; i++)
         {
@@ -108,6 +112,29 @@ public class InterfacciaTest
         Motore.ImpostaMouse(0, false);
         p.sessione.Fotogramma();
         Assert.Equal(1, trascinati);
+        Assert.Equal(20f / Screen.width, spostamenti[1], 4);
+    }
+
+    [Fact]
+    public void IlSiparioELeStrisceSiAlzanoColTempoDiApertura()
+    {
+        using var p = new Partita();
+        p.InGioco();
+        var sipario = Trova<TransitionManager>();
+        var strisce = Trova<TransitionManagerStrisce>();
+        sipario.velocitaChiusura = strisce.velocitaChiusura = 0.1f;
+        sipario.velocitaApertura = strisce.velocitaApertura = 1f;
+        sipario.CalaSipario();
+        strisce.CalaSipario();
+        p.Aspetta(0.3f);
+        sipario.AlzaSipario();
+        strisce.AlzaSipario();
+        p.Aspetta(0.5f);
+        Assert.True(sipario.tende[0].transform.position.y < 6);
+        Assert.True(strisce.tende[0].transform.localScale.x > 0.5f);
+        p.Aspetta(0.6f);
+        Assert.Equal(7f, sipario.tende[0].transform.position.y, 3);
+        Assert.Equal(0f, strisce.tende[0].transform.localScale.x);
     }
 
     [Fact]
