@@ -1,6 +1,8 @@
 // Stand-in for the game's own leaderboard server (the PHP pages that EasyLeaderboard posts to),
-// which can't be had here: an HttpListener on 127.0.0.1 keeping every table's players in memory.
-// Start: dotnet run --project stubs/LeaderboardServer -- PORT
+// which can't be had here: an HttpListener on 127.0.0.1 keeping every table's players in memory
+// and, when given a file, in that file too (a line a player: table, id, username and score,
+// separated by tabs), read at the start and written again after every change.
+// Start: dotnet run --project stubs/LeaderboardServer -- PORT (the file: see FileDati)
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -29,13 +31,42 @@ public class ServerLeaderboard
 
     readonly Dictionary<string, Tabella> tabelle = new Dictionary<string, Tabella>();
     readonly HttpListener ascoltatore = new HttpListener();
+    readonly string file;
 
     public int Porta { get; }
 
-    public ServerLeaderboard(int porta)
+    /// <summary>Without a file the tables live in memory only; a missing file means empty tables.</summary>
+    public ServerLeaderboard(int porta, string file = null)
     {
         Porta = porta;
         ascoltatore.Prefixes.Add("http://127.0.0.1:" + porta + "/");
+        this.file = file;
+        if (file == null || !File.Exists(file)) return;
+        foreach (string riga in File.ReadAllLines(file))
+        {
+            string[] parti = riga.Split('\t');
+            if (!tabelle.TryGetValue(parti[0], out Tabella tabella)) tabelle[parti[0]] = tabella = new Tabella();
+            var giocatore = new Giocatore { id = int.Parse(parti[1]), username = parti[2], score = int.Parse(parti[3]) };
+            tabella.giocatori.Add(giocatore);
+            tabella.ultimoId = Math.Max(tabella.ultimoId, giocatore.id);
+        }
+    }
+
+    /// <summary>The file of the Player and of Main: LEADERBOARD_DATA, or one fixed file in the user's local data folder.</summary>
+    public static string FileDati()
+    {
+        string file = Environment.GetEnvironmentVariable("LEADERBOARD_DATA");
+        if (string.IsNullOrEmpty(file))
+            file = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "ServerLeaderboard", "classifica.tsv");
+        string cartella = Path.GetDirectoryName(Path.GetFullPath(file));
+        Directory.CreateDirectory(cartella);
+        return file;
+    }
+
+    void Salva()
+    {
+        if (file == null) return;
+        File.WriteAllLines(file, tabelle.SelectMany(t => t.Value.giocatori.Select(g => t.Key + "\t" + g.id + "\t" + g.username + "\t" + g.score)));
     }
 
     /// <summary>A port on the loopback that nothing listens on right now.</summary>
@@ -102,6 +133,7 @@ public class ServerLeaderboard
                 if (!campi.TryGetValue("username", out string nome) || nome == "") return (400, "username mancante");
                 var nuovo = new Giocatore { id = ++tabella.ultimoId, username = nome };
                 tabella.giocatori.Add(nuovo);
+                Salva();
                 return (200, nuovo.id.ToString());
 
             case "GetScores.php":
@@ -118,12 +150,14 @@ public class ServerLeaderboard
             case "SubmitScore.php":
                 if (!Intero(campi, "score", out int punteggio)) return (400, "score non valido");
                 giocatore.score = Math.Max(giocatore.score, punteggio);
+                Salva();
                 return (200, "Punteggio salvato");
             case "GetPosition.php":
                 return (200, (tabella.Classifica().IndexOf(giocatore) + 1).ToString());
             case "ChangeUsername.php":
                 if (!campi.TryGetValue("username", out string nuovoNome) || nuovoNome == "") return (400, "username mancante");
                 giocatore.username = nuovoNome;
+                Salva();
                 return (200, "Nome cambiato");
         }
         return (404, "Pagina sconosciuta");
@@ -138,7 +172,7 @@ public class ServerLeaderboard
     public static void Main(string[] args)
     {
         int porta = args.Length > 0 ? int.Parse(args[0]) : PortaLibera();
-        new ServerLeaderboard(porta).Avvia();
+        new ServerLeaderboard(porta, FileDati()).Avvia();
         Console.WriteLine("Server della classifica su http://127.0.0.1:" + porta + "/ (Ctrl+C per fermarlo)");
         Task.Delay(-1).Wait();
     }

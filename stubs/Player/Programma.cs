@@ -1,7 +1,7 @@
 // The Player stand-in: Unity's player program is not rebuilt, so this console program does the
-// host's part and no more. It starts the leaderboard stand-in (unless WWW_REDIRECT is given),
-// registers the scene builders, loads the first scene and runs frames at 60 a second, taking
-// typed commands from standard input (see Sessione).
+// host's part and no more. It starts the leaderboard stand-in on its file (unless WWW_REDIRECT is
+// given), registers the scene builders, loads the first scene and runs frames at 60 a second,
+// taking typed commands from standard input (see Sessione).
 using System;
 using System.Collections.Concurrent;
 using System.Threading;
@@ -13,7 +13,7 @@ public static class Programma
     {
         if (string.IsNullOrEmpty(Environment.GetEnvironmentVariable("WWW_REDIRECT")))
         {
-            var server = new ServerLeaderboard(ServerLeaderboard.PortaLibera()).Avvia();
+            var server = new ServerLeaderboard(ServerLeaderboard.PortaLibera(), ServerLeaderboard.FileDati()).Avvia();
             Environment.SetEnvironmentVariable("WWW_REDIRECT", "https://games.example=http://127.0.0.1:" + server.Porta);
         }
         Motore.Reimposta();
