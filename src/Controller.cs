@@ -50,7 +50,11 @@ public class Controller : MonoBehaviour
             instance = this;
 
         else if (instance != this)       
+        {
+            // A copy stops here, so only the first instance handles sceneLoaded and saves.
             Destroy(gameObject);
+            return;
+        }
 
         // The controller survives scene loads, so the sceneLoaded handler stays valid across
         // scenes.
@@ -70,8 +74,8 @@ public class Controller : MonoBehaviour
         yield return new WaitForSeconds(0.1f); 
 
         // The array is sized from questList before loading, and the first quest is always
-        // unlocked. Carica replaces the array whenever saved data exists, so its length then
-        // follows the saved array.
+        // unlocked. Carica replaces the array whenever saved data exists, and lengthens a save
+        // that holds fewer quests than questList.
         questCompletate = new bool[questList.Length];
         questCompletate[0] = true;
 
@@ -207,6 +211,9 @@ public class Controller : MonoBehaviour
         punteggioGlobale = PlayerPrefs.GetInt("punteggioGlobale");
         if(PlayerPrefs.HasKey("questCompletate")) {
             questCompletate = PlayerPrefsX.GetBoolArray("questCompletate");
+            // Quests added since that save start locked.
+            if (questCompletate.Length < questList.Length)
+                System.Array.Resize(ref questCompletate, questList.Length);
         }
         mazzaEquipaggiata = PlayerPrefs.GetInt("mazzaEquipaggiata");
         hasRated = PlayerPrefsX.GetBool("hasRated");

@@ -21,6 +21,11 @@ public class AvvioTest
             p.Salvati("Mario", accensioni: 4);
             p.Avvia();
             p.FinoAScena("Menu");
+            p.Avvia();
+            p.Aspetta(0.2f);
+            Controller.instance.CambiaScena("Menu");
+            p.FinoAScena("Menu");
+            Assert.Equal("Mario", PlayerPrefs.GetString("username"));
         }
         using (new Partita(cartella: cartella))
             Assert.Equal(5, PlayerPrefs.GetInt("accensioni"));

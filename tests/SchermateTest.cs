@@ -40,6 +40,7 @@ public class SchermateTest
     public void LeMazzeBloccateSonoAnonimeERifiutateQuellaSbloccataSiEquipaggiaEArrivaInGioco()
     {
         using var p = new Partita();
+        PlayerPrefsX.SetBoolArray("questCompletate", new[] { true });
         p.NelMenu(60);
         p.Esegui("press Quest");
         p.FinoAScena("QuestList");
