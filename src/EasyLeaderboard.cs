@@ -110,7 +110,12 @@ public class EasyLeaderboard : MonoBehaviour
 		else if (www.isDone)
 		{
 			Debug.Log("♣ Giocatori Scaricati!: " + www.text);
-			if (callbackSuccesso != null) callbackSuccesso(ParserLeaderboard.GiocatoriScaricati(www.text));
+			// A reply the parser can't read, such as an error page or the empty body of an empty
+			// table, is a failure.
+			ClasseRigaLeaderboard[] giocatori = null;
+			try { giocatori = ParserLeaderboard.GiocatoriScaricati(www.text); }
+			catch (System.Exception) { if (callbackFallimento != null) callbackFallimento(www.text); }
+			if (giocatori != null && callbackSuccesso != null) callbackSuccesso(giocatori);
 		}
 
 		isGettingScores = false;
@@ -148,7 +153,10 @@ public class EasyLeaderboard : MonoBehaviour
 		else if (www.isDone)
 		{
 			Debug.Log("♣ Posizione ritirata!: " + www.text);
-			if (callbackSuccesso != null) callbackSuccesso(int.Parse(www.text));
+			// A reply that is not a number, such as an error page or an empty body, is a failure.
+			int posizione;
+			if (!int.TryParse(www.text, out posizione)) { if (callbackFallimento != null) callbackFallimento(www.text); }
+			else if (callbackSuccesso != null) callbackSuccesso(posizione);
 		}
 
 		isGettingPosition = false;
@@ -222,6 +230,7 @@ public class EasyLeaderboard : MonoBehaviour
 		if (string.IsNullOrEmpty(username))
 		{
 			Debug.Log("<color='red'>Username vuoto!</color>");
+			if (callbackFallimento != null) callbackFallimento("UsernameVuoto");
 			return;
 		}
 
@@ -247,7 +256,10 @@ public class EasyLeaderboard : MonoBehaviour
 		else if (www.isDone)
 		{
 			Debug.Log("♣ ID giocatore: " + www.text);
-			if (callbackSuccesso != null) callbackSuccesso(int.Parse(www.text));
+			// A reply that is not a number, such as an error page or an empty body, is a failure.
+			int id;
+			if (!int.TryParse(www.text, out id)) { if (callbackFallimento != null) callbackFallimento(www.text); }
+			else if (callbackSuccesso != null) callbackSuccesso(id);
 		}
 
 

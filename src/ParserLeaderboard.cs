@@ -5,8 +5,9 @@ public static class ParserLeaderboard
 		string[] subStrings = stringa.Split('_');
 		string indiceBlank = subStrings[0];
 		string id = subStrings[1];
-		string username = subStrings[2];
-		string score = subStrings[3];
+		// A name may hold underscores itself, so it takes every piece between the id and the score.
+		string username = string.Join("_", subStrings, 2, subStrings.Length - 3);
+		string score = subStrings[subStrings.Length - 1];
 
 
 		indiceBlank = indiceBlank.Trim('_');

@@ -21,6 +21,7 @@ public class ClassificaTest
         p.Avvia();
         p.sessione.Fotogramma();
         EasyLeaderboard c = EasyLeaderboard.instance;
+        Assert.Equal("", Aspetta<string>(p, fatto => c.GetScores(100, null, fatto)));
         int anna = Aspetta<int>(p, fatto => c.RegistraGiocatore("Anna", fatto));
         int bruno = Aspetta<int>(p, fatto => c.RegistraGiocatore("Bruno", fatto));
         Assert.True(anna > 0 && bruno > 0 && anna != bruno);
@@ -31,6 +32,12 @@ public class ClassificaTest
         Aspetta<bool>(p, fatto => c.ChangeUsername(anna, "Annina", () => fatto(true)));
         ClasseRigaLeaderboard[] righe = Aspetta<ClasseRigaLeaderboard[]>(p, fatto => c.GetScores(100, fatto));
         Assert.Equal(new[] { (bruno, "Bruno", 35), (anna, "Annina", 20) }, righe.Select(r => (r.id, r.username, r.score)));
+
+        string server = Environment.GetEnvironmentVariable("WWW_REDIRECT").Split('=')[1];
+        Environment.SetEnvironmentVariable("WWW_REDIRECT", "https://games.example/Games/EasyLeaderboard/=" + server + "/ConnectionTest.txt?");
+        Assert.Equal(("ok", "ok"), (Aspetta<string>(p, fatto => c.GetPosition(anna, null, fatto)), Aspetta<string>(p, fatto => c.RegistraGiocatore("Carla", null, fatto))));
+        Environment.SetEnvironmentVariable("WWW_REDIRECT", "https://games.example=" + server);
+        Assert.Equal(2, Aspetta<int>(p, fatto => c.GetPosition(anna, fatto)));
 
         Assert.True(Aspetta<bool>(p, c.CheckConnection));
         Environment.SetEnvironmentVariable("WWW_REDIRECT", "https://games.example=http://127.0.0.1:" + ServerLeaderboard.PortaLibera());
