@@ -426,15 +426,16 @@ public class Bottone : MonoBehaviour, IPointerDownHandler, IPointerUpHandler, IP
 	}
 
 	/// <summary>
-	/// When canPressFromOutside is set, a finger or cursor that slides onto the button counts as a
-	/// new press. The press timer restarts, so a long press is measured from the moment of entry.
+	/// When canPressFromOutside is set, a finger or held cursor that slides onto the button counts
+	/// as a new press; a cursor that only hovers does not. The press timer restarts, so a long
+	/// press is measured from the moment of entry.
 	/// </summary>
 	public void OnPointerEnter(PointerEventData data)
 	{
 		if (!isInteractable)
 			return;
 
-		if (canPressFromOutside)
+		if (canPressFromOutside && Input.GetMouseButton(0))
 		{
 			premuto = true;
 			timerPremuto = 0f;

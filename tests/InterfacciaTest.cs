@@ -42,6 +42,17 @@ public class InterfacciaTest
         Assert.Equal(b.coloreBackgroundDisattivato, b.background.GetComponent<Image>().color);
         b.SetAttivo(true);
         Assert.Equal(Color.white, b.background.GetComponent<Image>().color);
+
+        b.canPressFromOutside = true;
+        Motore.AccodaPuntatore(b.gameObject, TipoPuntatore.Entra);
+        p.Esegui("wait 0.8");
+        Assert.Equal((3, 1), (tap, lungo));
+        Motore.ImpostaMouse(0, true);
+        Motore.AccodaPuntatore(b.gameObject, TipoPuntatore.Entra);
+        p.sessione.Fotogramma();
+        Motore.ImpostaMouse(0, false);
+        p.sessione.Fotogramma();
+        Assert.Equal((4, 1), (tap, lungo));
     }
 
     [Fact]
