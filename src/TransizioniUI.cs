@@ -222,7 +222,12 @@ public class TransizioniUI : MonoBehaviour
         // Activating here triggers OnEnable, which re-captures the rest pose before any channel
         // moves away from it.
         if(!gameObject.activeSelf)
+        {
             gameObject.SetActive(true);
+            // With onEnable set, that OnEnable has already run this entry, so it must not run twice.
+            if(onEnable && gameObject.activeInHierarchy)
+                return;
+        }
 
         // The callback delay must be computed before the channels are set up.
         CalcolaTempoAnimazione(TipoAnimazione.apparizione);

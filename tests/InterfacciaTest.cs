@@ -89,6 +89,12 @@ public class InterfacciaTest
         p.Aspetta(0.1f);
         Assert.Equal(1, apparso);
         Assert.Equal(new Vector2(0, -500), rect.anchoredPosition);
+
+        pannello.gameObject.SetActive(false);
+        pannello.onEnable = true;
+        pannello.Appari();
+        p.Aspetta(0.8f);
+        Assert.Equal(2, apparso);
     }
 
     [Fact]
