@@ -143,6 +143,26 @@ public class Touchable : MonoBehaviour
                     }
                 }
             }
+            else if (passaAttraversoUI || !IsPointerOnUI())
+            {
+                // Screen input takes a touch anywhere on the screen; World 2D takes this object's 2D
+                // collider under the pointer.
+                Collider2D colpito2D = tipoInput == TipoInput.World ? Physics2D.OverlapPoint(GetPointerWorldPosition(), layerMask) : null;
+                bool sopra = tipoInput == TipoInput.Screen || (colpito2D && colpito2D.transform == trans);
+                if (sopra && !tocco.isOnGameObject)
+                {
+                    OnEnter();
+                }
+                if (!sopra && tocco.isOnGameObject)
+                {
+                    OnExit();
+                }
+                tocco.isOnGameObject = sopra;
+                if (sopra && colpito2D)
+                {
+                    tocco.posizioneWorld = GetPointerWorldPosition();
+                }
+            }
 
             coordinate = GetPointerNormalizedPosition();
 

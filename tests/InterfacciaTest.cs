@@ -130,6 +130,17 @@ public class InterfacciaTest
         p.sessione.Fotogramma();
         Assert.Equal(1, trascinati);
         Assert.Equal(20f / Screen.width, spostamenti[1], 4);
+
+        int tap = 0;
+        tocco.onTap.AddListener(_ => tap++);
+        tocco.tipoInput = Touchable.TipoInput.Screen;
+        p.Esegui("wait 1", "click 50 50");
+        Assert.Equal(1, tap);
+        tocco.tipoInput = Touchable.TipoInput.World;
+        tocco.tipoInputWorld = Touchable.TipoInputWorld._2D;
+        re.gameObject.AddComponent<CircleCollider2D>();
+        p.Esegui("wait 1", "click 50 50", "wait 1", "click");
+        Assert.Equal(2, tap);
     }
 
     [Fact]

@@ -1,6 +1,6 @@
 // Stand-in for Unity's built-in components and assets (UnityEngine): audio, legacy Animation,
-// particles, sprites, text meshes, camera, materials and the blank renderer, sphere colliders and
-// Physics queries. Sprites, clips and textures are blank placeholders.
+// particles, sprites, text meshes, camera, materials and the blank renderer, sphere and 2D circle
+// colliders and Physics queries. Sprites, clips and textures are blank placeholders.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -256,6 +256,30 @@ namespace UnityEngine
         internal float RaggioMondo
         {
             get { Vector3 s = transform.lossyScale; return radius * Math.Max(Math.Abs(s.x), Math.Max(Math.Abs(s.y), Math.Abs(s.z))); }
+        }
+    }
+
+    public class Collider2D : Behaviour { }
+
+    public class CircleCollider2D : Collider2D
+    {
+        public float radius = 0.5f;
+    }
+
+    public static class Physics2D
+    {
+        /// <summary>The first enabled circle on those layers that holds the point (x and y only).</summary>
+        public static Collider2D OverlapPoint(Vector2 point, int layerMask)
+        {
+            foreach (GameObject go in Motore.Oggetti)
+                if (go.activeInHierarchy && (layerMask & (1 << go.layer)) != 0)
+                    foreach (Component c in go.componenti)
+                        if (c is CircleCollider2D cerchio && cerchio.enabled && !cerchio.distrutto)
+                        {
+                            Vector3 s = go.transform.lossyScale;
+                            if (Vector3.Distance((Vector2)go.transform.position, point) <= cerchio.radius * Math.Max(Math.Abs(s.x), Math.Abs(s.y))) return cerchio;
+                        }
+            return null;
         }
     }
 
