@@ -27,8 +27,12 @@ public class AdManager : MonoBehaviour
 
     private void Awake()
     {
-        Advertisement.Initialize("YOUR_GAME_ID_1");
-        Advertisement.Initialize("YOUR_GAME_ID_2");
+        // Each store build has its own game ID, so only the one for this platform is used: the
+        // second is the iOS one.
+        if (Application.platform == RuntimePlatform.IPhonePlayer)
+            Advertisement.Initialize("YOUR_GAME_ID_2");
+        else
+            Advertisement.Initialize("YOUR_GAME_ID_1");
 
         if (instance == null)
         {

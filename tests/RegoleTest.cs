@@ -43,6 +43,7 @@ public class RegoleTest
     public void GliAnnunciSiFermanoAlLimiteEUnPremioContaSoloSeIlVideoFinisce()
     {
         using Partita p = Avviata();
+        Assert.Equal(new[] { "Advertisement.Initialize: YOUR_GAME_ID_1" }, p.log.Where(riga => riga.StartsWith("Advertisement.Initialize")));
         AdManager ad = AdManager.instance;
         for (int i = 0; i < 7; i++) ad.ShowAd();
         Assert.Equal((5, false), (ad.adMostrati, ad.CheckAd()));

@@ -193,7 +193,11 @@ namespace UnityEngine.Advertisements
         /// <summary>The result every rewarded view reports; only a test's own call sets another.</summary>
         public static ShowResult risultatoVisione = ShowResult.Finished;
 
-        public static void Initialize(string gameId) => isInitialized = true;
+        public static void Initialize(string gameId)
+        {
+            Debug.Log("Advertisement.Initialize: " + gameId);
+            isInitialized = true;
+        }
         public static bool IsReady() => isInitialized;
         public static bool IsReady(string placementId) => isInitialized;
         public static void Show() => Debug.Log("Advertisement.Show: annuncio");
