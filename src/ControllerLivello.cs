@@ -373,6 +373,8 @@ public class ControllerLivello : MonoBehaviour
         isChangingSchema = true;
         canPause = false;
         canPunch = false;
+        // As in Perso, a punch queued before this point is dropped, so none lands on the old table.
+        inputQueue = false;
         float aspetta = 1;
         // The wait before the curtain is longer while a combo of 2 or more is in progress.
         if (puntiCombo >= 2)

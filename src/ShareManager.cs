@@ -50,6 +50,8 @@ public class ShareManager : MonoBehaviour
 
 		string filePath = System.IO.Path.Combine(Application.temporaryCachePath, "shared img.png");
 		System.IO.File.WriteAllBytes(filePath, ss.EncodeToPNG());
+		// The screenshot lives on in the file; its texture is freed, so shares don't pile them up.
+		Destroy(ss);
 		string link = string.Empty;
 		if (Application.platform == RuntimePlatform.Android)
 		{
