@@ -147,7 +147,8 @@ public class Touchable : MonoBehaviour
             {
                 // Screen input takes a touch anywhere on the screen; World 2D takes this object's 2D
                 // collider under the pointer.
-                Collider2D colpito2D = tipoInput == TipoInput.World ? Physics2D.OverlapPoint(GetPointerWorldPosition(), layerMask) : null;
+                Vector3 puntoMondo = GetPointerWorldPosition();
+                Collider2D colpito2D = tipoInput == TipoInput.World ? Physics2D.OverlapPoint(puntoMondo, layerMask) : null;
                 bool sopra = tipoInput == TipoInput.Screen || (colpito2D && colpito2D.transform == trans);
                 if (sopra && !tocco.isOnGameObject)
                 {
@@ -160,7 +161,7 @@ public class Touchable : MonoBehaviour
                 tocco.isOnGameObject = sopra;
                 if (sopra && colpito2D)
                 {
-                    tocco.posizioneWorld = GetPointerWorldPosition();
+                    tocco.posizioneWorld = puntoMondo;
                 }
             }
 

@@ -271,14 +271,11 @@ namespace UnityEngine
         /// <summary>The first enabled circle on those layers that holds the point (x and y only).</summary>
         public static Collider2D OverlapPoint(Vector2 point, int layerMask)
         {
-            foreach (GameObject go in Motore.Oggetti)
-                if (go.activeInHierarchy && (layerMask & (1 << go.layer)) != 0)
-                    foreach (Component c in go.componenti)
-                        if (c is CircleCollider2D cerchio && cerchio.enabled && !cerchio.distrutto)
-                        {
-                            Vector3 s = go.transform.lossyScale;
-                            if (Vector3.Distance((Vector2)go.transform.position, point) <= cerchio.radius * Math.Max(Math.Abs(s.x), Math.Abs(s.y))) return cerchio;
-                        }
+            foreach (CircleCollider2D cerchio in Physics.Componenti<CircleCollider2D>(layerMask))
+            {
+                Vector3 s = cerchio.transform.lossyScale;
+                if (cerchio.enabled && Vector3.Distance((Vector2)cerchio.transform.position, point) <= cerchio.radius * Math.Max(Math.Abs(s.x), Math.Abs(s.y))) return cerchio;
+            }
             return null;
         }
     }
@@ -287,12 +284,19 @@ namespace UnityEngine
     {
         public const int AllLayers = -1;
 
-        static IEnumerable<SphereCollider> Attivi(int layerMask)
+        /// <summary>The live components of that type on active objects in those layers.</summary>
+        internal static IEnumerable<T> Componenti<T>(int layerMask) where T : Component
         {
             foreach (GameObject go in Motore.Oggetti)
                 if (go.activeInHierarchy && (layerMask & (1 << go.layer)) != 0)
                     foreach (Component c in go.componenti)
-                        if (c is SphereCollider s && s.enabled && !s.distrutto) yield return s;
+                        if (c is T t && !t.distrutto) yield return t;
+        }
+
+        static IEnumerable<SphereCollider> Attivi(int layerMask)
+        {
+            foreach (SphereCollider s in Componenti<SphereCollider>(layerMask))
+                if (s.enabled) yield return s;
         }
 
         /// <summary>Entries past the returned count are left as they were, as in Unity.</summary>
