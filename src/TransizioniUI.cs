@@ -169,38 +169,38 @@ public class TransizioniUI : MonoBehaviour
 
     /// <summary>
     /// The total is the largest delay plus the longest duration among the enabled channels.
-    /// tempoMassimo collects delays and delayMassimo collects durations. Example: scale (delay
-    /// 0.01, time 0.5) and movement (delay 0.2, time 0.3) give 0.2 + 0.5 = 0.7 s, which is never
-    /// earlier than the last tween ends (0.51 s). With no channel enabled the total is 0.
+    /// Example: scale (delay 0.01, time 0.5) and movement (delay 0.2, time 0.3) give 0.2 + 0.5 =
+    /// 0.7 s, which is never earlier than the last tween ends (0.51 s). With no channel enabled the
+    /// total is 0.
     /// </summary>
     void CalcolaTempoAnimazione(TipoAnimazione tipo) {
-        float tempoMassimo = 0f;
         float delayMassimo = 0f;
+        float tempoMassimo = 0f;
 
         if(tipo == TipoAnimazione.apparizione) {
-            if(scalaAppari && delayScalaAppari > tempoMassimo) tempoMassimo = delayScalaAppari;
-            if(opacitaAppari && delayOpacitaAppari > tempoMassimo) tempoMassimo = delayOpacitaAppari;
-            if(movimentoAppari && delayMovimentoAppari > tempoMassimo) tempoMassimo = delayMovimentoAppari;
-            if(rotazioneAppari && delayRotazioneAppari > tempoMassimo) tempoMassimo = delayRotazioneAppari;
+            if(scalaAppari && delayScalaAppari > delayMassimo) delayMassimo = delayScalaAppari;
+            if(opacitaAppari && delayOpacitaAppari > delayMassimo) delayMassimo = delayOpacitaAppari;
+            if(movimentoAppari && delayMovimentoAppari > delayMassimo) delayMassimo = delayMovimentoAppari;
+            if(rotazioneAppari && delayRotazioneAppari > delayMassimo) delayMassimo = delayRotazioneAppari;
 
-            if(scalaAppari && tempoScalaAppari > delayMassimo) delayMassimo = tempoScalaAppari;
-            if(opacitaAppari && tempoOpacitaAppari > delayMassimo) delayMassimo = tempoOpacitaAppari;
-            if(movimentoAppari && tempoMovimentoAppari > delayMassimo) delayMassimo = tempoMovimentoAppari;
-            if(rotazioneAppari && tempoRotazioneAppari > delayMassimo) delayMassimo = tempoRotazioneAppari;
+            if(scalaAppari && tempoScalaAppari > tempoMassimo) tempoMassimo = tempoScalaAppari;
+            if(opacitaAppari && tempoOpacitaAppari > tempoMassimo) tempoMassimo = tempoOpacitaAppari;
+            if(movimentoAppari && tempoMovimentoAppari > tempoMassimo) tempoMassimo = tempoMovimentoAppari;
+            if(rotazioneAppari && tempoRotazioneAppari > tempoMassimo) tempoMassimo = tempoRotazioneAppari;
 
-            tempoTotaleApparizione = tempoMassimo + delayMassimo;
+            tempoTotaleApparizione = delayMassimo + tempoMassimo;
         } else if(tipo == TipoAnimazione.scomparsa) {
-            if(scalaScompari && delayScalaScompari > tempoMassimo) tempoMassimo = delayScalaScompari;
-            if(opacitaScompari && delayOpacitaScompari > tempoMassimo) tempoMassimo = delayOpacitaScompari;
-            if(movimentoScompari && delayMovimentoScompari > tempoMassimo) tempoMassimo = delayMovimentoScompari;
-            if(rotazioneScompari && delayRotazioneScompari > tempoMassimo) tempoMassimo = delayRotazioneScompari;
+            if(scalaScompari && delayScalaScompari > delayMassimo) delayMassimo = delayScalaScompari;
+            if(opacitaScompari && delayOpacitaScompari > delayMassimo) delayMassimo = delayOpacitaScompari;
+            if(movimentoScompari && delayMovimentoScompari > delayMassimo) delayMassimo = delayMovimentoScompari;
+            if(rotazioneScompari && delayRotazioneScompari > delayMassimo) delayMassimo = delayRotazioneScompari;
 
-            if(scalaScompari && tempoScalaScompari > delayMassimo) delayMassimo = tempoScalaScompari;
-            if(opacitaScompari && tempoOpacitaScompari > delayMassimo) delayMassimo = tempoOpacitaScompari;
-            if(movimentoScompari && tempoMovimentoScompari > delayMassimo) delayMassimo = tempoMovimentoScompari;
-            if(rotazioneScompari && tempoRotazioneScompari > delayMassimo) delayMassimo = tempoRotazioneScompari;
+            if(scalaScompari && tempoScalaScompari > tempoMassimo) tempoMassimo = tempoScalaScompari;
+            if(opacitaScompari && tempoOpacitaScompari > tempoMassimo) tempoMassimo = tempoOpacitaScompari;
+            if(movimentoScompari && tempoMovimentoScompari > tempoMassimo) tempoMassimo = tempoMovimentoScompari;
+            if(rotazioneScompari && tempoRotazioneScompari > tempoMassimo) tempoMassimo = tempoRotazioneScompari;
 
-            tempoTotaleScomparsa = tempoMassimo + delayMassimo;
+            tempoTotaleScomparsa = delayMassimo + tempoMassimo;
         }
     }
 
