@@ -103,7 +103,7 @@ public class ControllerLivello : MonoBehaviour
     //vita
     public Transform[] cuoriTrans;
     private Vector3[] posCuoriIniziali;
-    private Coroutine[] coroutineComparsaCuore;
+    private Coroutine[] coroutineScomparsaCuore;
     public AnimationCurve curvaCadutaCuore;
 
     //punteggio
@@ -268,7 +268,7 @@ public class ControllerLivello : MonoBehaviour
         Application.targetFrameRate = 60;
         oggettiColpiti = new Collider[3];
         posCuoriIniziali = new Vector3[cuoriTrans.Length];
-        coroutineComparsaCuore = new Coroutine[cuoriTrans.Length];
+        coroutineScomparsaCuore = new Coroutine[cuoriTrans.Length];
         posInizialeScrittaCombo = scrittaCombo.transform.position;
 
         for (int i = 0; i < cuoriTrans.Length; i++)
@@ -401,7 +401,7 @@ public class ControllerLivello : MonoBehaviour
         isChangingSchema = false;
     }
 
-    private void FastCambiaScena()
+    private void FastCambiaSchema()
     {
         PulisciTavolo();
         GeneraSchema();
@@ -539,41 +539,41 @@ public class ControllerLivello : MonoBehaviour
         // nonPietanze foods have been eaten.
         nonPietanze = bombeDaMettere + blocchiDaMettere;
 
-        int rigenerazioni = 0;
+        int pietanzePiazzate = 0;
         // Slots are drawn at random and duplicates are rejected. This ends because numPietanze is
         // never above 8.
-        while (rigenerazioni != numPietanze)
+        while (pietanzePiazzate != numPietanze)
         {
             int tmp = Random.Range(0, 8);
             if (pietanzeSulTavoloBool[tmp] == false)
             {
                 pietanzeSulTavoloBool[tmp] = true;
-                rigenerazioni++;
+                pietanzePiazzate++;
             }
         }
 
-        int rigenerazioni2 = 0;
+        int bombePiazzate = 0;
 
-        while (rigenerazioni2 != bombeDaMettere)
+        while (bombePiazzate != bombeDaMettere)
         {
             int tmp = Random.Range(0, 8);
             if (pietanzeSulTavoloBool[tmp] == true && pietanzeSchifoloseBool[tmp] == false)
             {
                 pietanzeSchifoloseBool[tmp] = true;
-                rigenerazioni2++;
+                bombePiazzate++;
             }
         }
 
-        int rigenerazioni3 = 0;
+        int blocchiPiazzati = 0;
 
         // Blocks only go on occupied slots that do not already hold a bomb.
-        while (rigenerazioni3 != blocchiDaMettere)
+        while (blocchiPiazzati != blocchiDaMettere)
         {
             int tmp = Random.Range(0, 8);
             if (pietanzeSulTavoloBool[tmp] == true && pietanzeSchifoloseBool[tmp] == false && pietanzeBloccateBool[tmp] == false)
             {
                 pietanzeBloccateBool[tmp] = true;
-                rigenerazioni3++;
+                blocchiPiazzati++;
             }
         }
 
@@ -1174,7 +1174,7 @@ public class ControllerLivello : MonoBehaviour
             viteRimaste++;
             // The heart to restore is the one at index viteRimaste - 1 after the increment. For
             // example, going from 2 to 3 lives restores heart 2.
-            RicompariCuoreCoroutine(viteRimaste - 1);
+            RicompariCuore(viteRimaste - 1);
             CheckVite();
         }
     }
@@ -1216,11 +1216,11 @@ public class ControllerLivello : MonoBehaviour
         cuoriTrans[cuore].gameObject.SetActive(false);
     }
 
-    private void RicompariCuoreCoroutine(int cuore)
+    private void RicompariCuore(int cuore)
     {
         // The pending fade of that heart is stopped first, so it does not hide the heart again
         // after it reappears.
-        StopCoroutine(coroutineComparsaCuore[cuore]);
+        StopCoroutine(coroutineScomparsaCuore[cuore]);
         cuoriTrans[cuore].gameObject.GetComponent<SpriteRenderer>().color = Color.white;
         cuoriTrans[cuore].position = posCuoriIniziali[cuore];
         cuoriTrans[cuore].localScale = Vector3.zero;
@@ -1509,7 +1509,7 @@ public class ControllerLivello : MonoBehaviour
 
         // The heart removed has the index of the new life count. For example, losing a life at 3
         // lives hides heart 2.
-        coroutineComparsaCuore[viteRimaste] = StartCoroutine(ScompariCuoreCoroutine(viteRimaste));
+        coroutineScomparsaCuore[viteRimaste] = StartCoroutine(ScompariCuoreCoroutine(viteRimaste));
 
         if (viteRimaste < 0)
         {
