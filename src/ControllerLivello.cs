@@ -415,7 +415,7 @@ public class ControllerLivello : MonoBehaviour
 
         // Difficulty grows linearly with score and is capped at 1. For example, 65 points with
         // puntiConDifficoltaMassima at 130 gives 0.5, and 200 points is clamped to 1.
-        difficolta = (float)punteggio / (float)puntiConDifficoltaMassima;
+        difficolta = (float)punteggio / puntiConDifficoltaMassima;
 
         difficolta = Mathf.Clamp(difficolta, 0, 1);
 
@@ -771,10 +771,9 @@ public class ControllerLivello : MonoBehaviour
         
         CambiaEspressione();
 
-        var lunghezzaAnimazione = animazione_BoccaAperta.length;
         PlayAnimazione("Animazione_Re_BoccaAperta");
 
-        yield return new WaitForSeconds(lunghezzaAnimazione - 0.2f);
+        yield return new WaitForSeconds(animazione_BoccaAperta.length - 0.2f);
         
         isEating = false;
         
@@ -894,7 +893,7 @@ public class ControllerLivello : MonoBehaviour
 
         // Points are the combo size times 1.5, truncated. For example, a combo of 4 gives 6 and a
         // combo of 3 gives 4.
-        punteggio += (int)((float)puntiCombo * 1.5f);
+        punteggio += (int)(puntiCombo * 1.5f);
         scrittaPunti.text = punteggio.ToString();
 
         if (!keepCombo)
@@ -939,10 +938,9 @@ public class ControllerLivello : MonoBehaviour
         PunchTelecamera();
         CambiaEspressione();
         particellaColpito.Play();
-        var lunghezzaAnimazione = animazione_Colpito.length;
         PlayAnimazione("Animazione_Re_Colpito");
 
-        yield return new WaitForSeconds(lunghezzaAnimazione - 0.2f);
+        yield return new WaitForSeconds(animazione_Colpito.length - 0.2f);
         
         // The phrase depends on how many lives are left after this hit. Zero lives gets none here,
         // because Perso handles its own line.
@@ -1236,7 +1234,7 @@ public class ControllerLivello : MonoBehaviour
         LeanTween.cancel(stendardo.gameObject);
         // Any earlier tween on this banner is cancelled, so re-entering restarts the drop from the
         // closed position.
-        LeanTween.moveY(stendardo.gameObject, posStendardoAperto.position.y, tempo).setEaseOutElastic().setOnComplete(EsciStendardo, stendardo); ;
+        LeanTween.moveY(stendardo.gameObject, posStendardoAperto.position.y, tempo).setEaseOutElastic().setOnComplete(EsciStendardo, stendardo);
 
     }
 

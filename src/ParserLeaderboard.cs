@@ -3,14 +3,12 @@ public static class ParserLeaderboard
 	public static ClasseRigaLeaderboard RigaLeaderboard(string stringa)
 	{
 		string[] subStrings = stringa.Split('_');
-		string indiceBlank = subStrings[0];
 		string id = subStrings[1];
 		// A name may hold underscores itself, so it takes every piece between the id and the score.
 		string username = string.Join("_", subStrings, 2, subStrings.Length - 3);
 		string score = subStrings[subStrings.Length - 1];
 
 
-		indiceBlank = indiceBlank.Trim('_');
 		id = id.Trim('_');
 		username = username.Trim('_');
 		score = score.Trim('_');

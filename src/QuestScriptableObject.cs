@@ -15,9 +15,7 @@ public class QuestScriptableObject : ScriptableObject
         // also falls back to English.
         if (Controller.instance)
         {
-            var controller = Controller.instance;
-
-            switch (controller.lingua)
+            switch (Controller.instance.lingua)
             {
                 case SystemLanguage.Italian:
                     return nomeITA;

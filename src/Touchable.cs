@@ -121,7 +121,7 @@ public class Touchable : MonoBehaviour
             if (tipoInput == TipoInput.World && tipoInputWorld == TipoInputWorld._3D)
             {
                 Ray ray = teleCamera.ScreenPointToRay(GetPointerScreenPosition());
-                if (passaAttraversoUI || (!passaAttraversoUI && !IsPointerOnUI()))
+                if (passaAttraversoUI || !IsPointerOnUI())
                 {
                     RaycastHit hit;
                     if (Physics.Raycast(ray, out hit, lunghezzaRaycast, layerMask) && hit.transform == trans)
