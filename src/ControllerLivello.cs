@@ -1240,10 +1240,10 @@ public class ControllerLivello : MonoBehaviour
 
     void EsciStendardo(object stendardo)
     {
-        Transform piazzaStendardo = stendardo as Transform;
+        Transform stendardoTrans = stendardo as Transform;
 
         // The banner waits 1 second open, then slides back up.
-        LeanTween.moveY(piazzaStendardo.gameObject, posStendardoChiuso.position.y, 1).setDelay(1).setEaseInBack();
+        LeanTween.moveY(stendardoTrans.gameObject, posStendardoChiuso.position.y, 1).setDelay(1).setEaseInBack();
     }
 
     public void Esplodi()

@@ -9,20 +9,20 @@ public class Traduzione : MonoBehaviour
     {
         if(GetComponent<Text>()!=null)
         {
-        	Text scrittaNaMesh = GetComponent<Text>();
+        	Text scritta = GetComponent<Text>();
         	PacchettoTraduzione pacTrad = TraduzioniManager.instance.GetTraduzione(nomeStringa);
 
-        	scrittaNaMesh.text = pacTrad.traduzione;
+        	scritta.text = pacTrad.traduzione;
         	// A resize of zero means no override: the text keeps its own font size.
         	if(pacTrad.resize!=0)
         	{
         		// With best fit on, the max size must also be raised, or the new size would be
         		// capped.
-        		if(scrittaNaMesh.resizeTextForBestFit)
+        		if(scritta.resizeTextForBestFit)
         		{
-        			scrittaNaMesh.resizeTextMaxSize = pacTrad.resize;		
+        			scritta.resizeTextMaxSize = pacTrad.resize;		
         		}  
-        		scrittaNaMesh.fontSize = pacTrad.resize;       				
+        		scritta.fontSize = pacTrad.resize;       				
         	}
         }
     }
